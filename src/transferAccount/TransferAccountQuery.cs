@@ -20,7 +20,7 @@ namespace transferAccount
         public override void OnProcessRequest(HttpContext context)
         {
             //支付测试域名
-            string url = "https://apis.payment-gateway.example/transferAccount/query";
+            string url = System.Web.Configuration.WebConfigurationManager.AppSettings["gatewayUrl"] + "/transferAccount/query";
 
             //-----------------数据签名-产品服务及其私钥-------------
             //2.如果需要进行签名请设置私钥证书路径和私钥证书密码；

@@ -1,0 +1,7 @@
+namespace com.caltazo.entity
+{
+    public class GenerateTransferVoucherEntity : QueryEntity
+    {
+        public string OrderId { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace com.caltazo.exception
+{
+    public class HmacVerifyException : Exception
+    {
+        public HmacVerifyException(string message) : base(message)
+        {
+        }
+    }
+}

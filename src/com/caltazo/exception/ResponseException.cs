@@ -1,0 +1,11 @@
+using System;
+
+namespace com.caltazo.exception
+{
+    public class ResponseException : Exception
+    {
+        public ResponseException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace com.caltazo.exception
+{
+    public class UnknownException : Exception
+    {
+        public UnknownException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+    }
+}
