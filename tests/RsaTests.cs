@@ -18,6 +18,7 @@ namespace tests
     public class RsaTests
     {
         private static readonly AsymmetricCipherKeyPair Pair = NewPair();
+        private static readonly string PublicKeyJava = Convert.ToBase64String(SubjectPublicKeyInfoFactory.CreateSubjectPublicKeyInfo(Pair.Public).GetDerEncoded());
 
         private static AsymmetricCipherKeyPair NewPair()
         {
@@ -29,7 +30,7 @@ namespace tests
         [Fact]
         public void JavaKeysConvertEncryptAndSign()
         {
-            string publicKey = Rsa.RSAPublicKeyJava2DotNet(Convert.ToBase64String(SubjectPublicKeyInfoFactory.CreateSubjectPublicKeyInfo(Pair.Public).GetDerEncoded()));
+            string publicKey = Rsa.RSAPublicKeyJava2DotNet(PublicKeyJava);
             string privateKey = Rsa.RSAPrivateKeyJava2DotNet(Convert.ToBase64String(PrivateKeyInfoFactory.CreatePrivateKeyInfo(Pair.Private).GetDerEncoded()));
 
             Assert.Equal("转账 transfer", Rsa.RSADecrypt(privateKey, Rsa.RSAEncrypt(publicKey, "转账 transfer")));
@@ -48,9 +49,8 @@ namespace tests
             engine.Init(true, Pair.Private);
             byte[] data = Encoding.UTF8.GetBytes("prefix-0123456789abcdef");
             string encrypted = Convert.ToBase64String(engine.ProcessBlock(data, 0, data.Length));
-            string publicKey = Convert.ToBase64String(SubjectPublicKeyInfoFactory.CreateSubjectPublicKeyInfo(Pair.Public).GetDerEncoded());
 
-            Assert.Equal("0123456789abcdef", Rsa.DecryptString(encrypted, publicKey));
+            Assert.Equal("0123456789abcdef", Rsa.DecryptString(encrypted, PublicKeyJava));
         }
 
         [Fact]
