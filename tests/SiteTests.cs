@@ -85,7 +85,7 @@ namespace tests
         {
             string page = Post("TransferAccountQuery", "merchantId=&requestId=" + Guid.NewGuid().ToString("N") + "&partnerId=P001");
 
-            Assert.Contains("UnknownException", page);
+            Assert.Contains("ResponseException", page);
             Assert.Contains("merchantId header is empty", page);
         }
     }

@@ -61,6 +61,10 @@ namespace com.caltazo
                 output = Aes.Decrypt(data1, aesString);
 
             }
+            catch (ResponseException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
                 throw new UnknownException(ex.Message, ex);

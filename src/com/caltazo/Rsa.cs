@@ -97,7 +97,7 @@ namespace com.caltazo
 
         public static string CFCADencryption(string prviateKeyPath, string data, string pfxPassword)
         {
-            X509Certificate2 x509 = new X509Certificate2(prviateKeyPath, pfxPassword, X509KeyStorageFlags.Exportable | X509KeyStorageFlags.PersistKeySet);
+            X509Certificate2 x509 = new X509Certificate2(prviateKeyPath, pfxPassword, X509KeyStorageFlags.Exportable);
             string publicKey = x509.PrivateKey.ToXmlString(true);
             string aesKey =RSADecrypt(publicKey, data);
             return aesKey;
