@@ -72,7 +72,7 @@ namespace gateway
         //按key排序的value拼接串的SHA1
         private static string Sign(JObject data)
         {
-            return SHA1.EncryptToSHA1(string.Join("", GetValue.Getvalue1(data)));
+            return SHA1.EncryptToSHA1(string.Join("", GetValue.GetValues(data)));
         }
 
         private static JObject Answer(string path, JObject request)

@@ -11,7 +11,7 @@ namespace tests
         {
             JObject obj = JObject.Parse(@"{""b"":""2"",""a"":""1"",""e"":"""",""n"":null,""d"":{""y"":""Y"",""x"":""X""},""c"":[""p"",""q""]}");
 
-            Assert.Equal("1#2#pqX#Y#", string.Join("", GetValue.Getvalue1(obj)));
+            Assert.Equal("1#2#pqX#Y#", string.Join("", GetValue.GetValues(obj)));
         }
     }
 }

@@ -52,7 +52,7 @@ namespace transferAccount
 
             //（1）将请求接口入参数据按JSON的key排序
             JObject obj = JObject.Parse(order.Json);
-            var list = GetValue.Getvalue1(obj);
+            var list = GetValue.GetValues(obj);
             string allvalue = string.Join("", list);//排序拼装
             string signvalue = SHA1.EncryptToSHA1(allvalue.ToString());
             //（2）使用CFCA私钥对拼接字符按RSA算法进行加密获得hmac
@@ -89,7 +89,7 @@ namespace transferAccount
 
             //（2）将响应结果基准数据结构化后按JSON的key进行排序
             JObject newResult = JObject.Parse(jresult.ToString());
-            var listResult = GetValue.Getvalue1(newResult);
+            var listResult = GetValue.GetValues(newResult);
             string resultValue = string.Join("", listResult);
             //（3）根据产品服务定义，对排序后的value值拼接字符串进行SHA1加密
             String signResultvalue = SHA1.EncryptToSHA1(resultValue.ToString());

@@ -8,7 +8,7 @@ namespace com.caltazo
     public class GetValue
     {
 
-        public static List<string> Getvalue1(Object inp)
+        public static List<string> GetValues(Object inp)
         {
             List<String> li = new List<string>();
             SortedDictionary<String, JToken> a = new SortedDictionary<String, JToken>();
@@ -20,7 +20,7 @@ namespace com.caltazo
                 case "JArray":
                     foreach (var j in (inp as JArray))
                     {
-                        li.AddRange(Getvalue1(j));
+                        li.AddRange(GetValues(j));
                     }
                     break;
                 case "JObject":
@@ -30,7 +30,7 @@ namespace com.caltazo
                     }
                     foreach (KeyValuePair<String, JToken> j in a)
                     {
-                        li.AddRange(Getvalue1(j.Value));
+                        li.AddRange(GetValues(j.Value));
                         if (j.Value is JObject)
                         {
                             continue;

@@ -55,10 +55,9 @@ namespace com.caltazo
                 //返回的EncryptKey请求头(base64编码)通过网关服务私钥解密，得到商户的AES签名和验签密钥
                 String encryptKey = response.Headers["encryptKey"];
                 String aesString = Rsa.CFCADencryption(privatepfxpath, encryptKey, pfxPassword);
-                PayResponse1 resp2 = new PayResponse1(result.ToString());
+                EncryptedResponse resp = new EncryptedResponse(result.ToString());
                 //返回的数据体需要通过AES解密,得到业务响应的json数据
-                String data1 = resp2.Data;
-                output = Aes.Decrypt(data1, aesString);
+                output = Aes.Decrypt(resp.Data, aesString);
 
             }
             catch (ResponseException)

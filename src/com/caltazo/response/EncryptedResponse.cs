@@ -5,9 +5,9 @@ namespace com.caltazo.response
     /// <summary>
     /// 网关响应信封,data为AES加密的业务响应
     /// </summary>
-    public class PayResponse1
+    public class EncryptedResponse
     {
-        public PayResponse1(string json)
+        public EncryptedResponse(string json)
         {
             JsonConvert.PopulateObject(json, this);
         }
