@@ -60,7 +60,7 @@ namespace gateway
         {
             if (string.IsNullOrEmpty(headers["merchantId"]))
                 throw new Exception("merchantId header is empty");
-            string aesKey = Rsa.CFCADencryption(ServerPfx, headers["encryptKey"], PfxPassword);
+            string aesKey = Rsa.CFCADecryption(ServerPfx, headers["encryptKey"], PfxPassword);
             JObject request = JObject.Parse(Aes.Decrypt(body, aesKey));
             string hmac = (string)request["hmac"];
             request.Remove("hmac");

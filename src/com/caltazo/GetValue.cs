@@ -11,7 +11,7 @@ namespace com.caltazo
         public static List<string> GetValues(Object inp)
         {
             List<String> li = new List<string>();
-            SortedDictionary<String, JToken> a = new SortedDictionary<String, JToken>();
+            SortedDictionary<String, JToken> sorted = new SortedDictionary<String, JToken>();
             switch (inp.GetType().Name)
             {
                 case "JValue":
@@ -26,9 +26,9 @@ namespace com.caltazo
                 case "JObject":
                     foreach (KeyValuePair<String, JToken> j in (inp as JObject))
                     {
-                        a.Add(j.Key, j.Value);
+                        sorted.Add(j.Key, j.Value);
                     }
-                    foreach (KeyValuePair<String, JToken> j in a)
+                    foreach (KeyValuePair<String, JToken> j in sorted)
                     {
                         li.AddRange(GetValues(j.Value));
                         if (j.Value is JObject)

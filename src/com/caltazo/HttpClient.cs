@@ -13,10 +13,10 @@ namespace com.caltazo
     public class HttpClient
     {
         private readonly HttpWebRequest _request;
-        public HttpClient(string url, string cntentType)
+        public HttpClient(string url, string contentType)
         {
             this._request = (HttpWebRequest)WebRequest.Create(url);
-            this._request.ContentType = cntentType;
+            this._request.ContentType = contentType;
             this._request.Method = "POST";
             this._request.Timeout = 300 * 1000;
         }
@@ -54,7 +54,7 @@ namespace com.caltazo
                 }
                 //返回的EncryptKey请求头(base64编码)通过网关服务私钥解密，得到商户的AES签名和验签密钥
                 String encryptKey = response.Headers["encryptKey"];
-                String aesString = Rsa.CFCADencryption(privatepfxpath, encryptKey, pfxPassword);
+                String aesString = Rsa.CFCADecryption(privatepfxpath, encryptKey, pfxPassword);
                 EncryptedResponse resp = new EncryptedResponse(result.ToString());
                 //返回的数据体需要通过AES解密,得到业务响应的json数据
                 output = Aes.Decrypt(resp.Data, aesString);

@@ -67,8 +67,8 @@ namespace com.caltazo
             RSAPKCS1SignatureFormatter f = new RSAPKCS1SignatureFormatter(rsa);
             f.SetHashAlgorithm("MD5");
 
-            byte[] SingedHashValue = f.CreateSignature(HashValue);
-            return Convert.ToBase64String(SingedHashValue);
+            byte[] SignedHashValue = f.CreateSignature(HashValue);
+            return Convert.ToBase64String(SignedHashValue);
         }
 
 
@@ -95,11 +95,11 @@ namespace com.caltazo
             return encryptKey;
         }
 
-        public static string CFCADencryption(string prviateKeyPath, string data, string pfxPassword)
+        public static string CFCADecryption(string privateKeyPath, string data, string pfxPassword)
         {
-            X509Certificate2 x509 = new X509Certificate2(prviateKeyPath, pfxPassword, X509KeyStorageFlags.Exportable);
-            string publicKey = x509.PrivateKey.ToXmlString(true);
-            string aesKey =RSADecrypt(publicKey, data);
+            X509Certificate2 x509 = new X509Certificate2(privateKeyPath, pfxPassword, X509KeyStorageFlags.Exportable);
+            string privateKey = x509.PrivateKey.ToXmlString(true);
+            string aesKey =RSADecrypt(privateKey, data);
             return aesKey;
         }
 
