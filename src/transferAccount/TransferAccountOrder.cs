@@ -60,7 +60,7 @@ namespace transferAccount
             JObject obj = JObject.Parse(order.Json);
             var list = GetValue.GetValues(obj);
             string allvalue = string.Join("", list);//排序拼装
-            string signvalue = SHA1.EncryptToSHA1(allvalue.ToString());
+            string signvalue = SHA1.EncryptToSHA1(allvalue);
             //（2）使用CFCA私钥对拼接字符按RSA算法进行加密获得hmac
             String hmac = Rsa.privateSign(privatepfxpath, signvalue, pfxpassword);
             //3.请求接口hmac签名
@@ -80,12 +80,12 @@ namespace transferAccount
             String requestId = context.Request.Form["requestId"];
             String partnerId = context.Request.Form["partnerId"];
 
-            String dataAes = Aes.Encrypt(order.Json.ToString(), aesData);
+            String dataAes = Aes.Encrypt(order.Json, aesData);
 
             //3.2 调用httpClient接口
             HttpClient http = new HttpClient(url, merchantId, encryptKey, requestId, partnerId);
 
-            String result = http.Post(dataAes.ToString(), privatepfxpath, pfxpassword);
+            String result = http.Post(dataAes, privatepfxpath, pfxpassword);
 
             // 产品服务响应结果基准数据(result)
 
@@ -98,7 +98,7 @@ namespace transferAccount
             var listResult = GetValue.GetValues(newResult);
             string resultValue = string.Join("", listResult);
             //（3）根据产品服务定义，对排序后的value值拼接字符串进行SHA1加密
-            String signResultvalue = SHA1.EncryptToSHA1(resultValue.ToString());
+            String signResultvalue = SHA1.EncryptToSHA1(resultValue);
 
             //（4）使用CFCA公钥验签
             PayResponse resp = new PayResponse(result);

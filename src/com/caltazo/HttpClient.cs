@@ -47,13 +47,12 @@ namespace com.caltazo
             {
                 StreamReader sr = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding("UTF-8"));
                 result.Append(sr.ReadToEnd());
-                String s = response.Headers["encryptKey"];
-                if (string.IsNullOrEmpty(s))
+                String encryptKey = response.Headers["encryptKey"];
+                if (string.IsNullOrEmpty(encryptKey))
                 {
                     throw new ResponseException(result.ToString());
                 }
                 //返回的EncryptKey请求头(base64编码)通过网关服务私钥解密，得到商户的AES签名和验签密钥
-                String encryptKey = response.Headers["encryptKey"];
                 String aesString = Rsa.CFCADecryption(privatepfxpath, encryptKey, pfxPassword);
                 EncryptedResponse resp = new EncryptedResponse(result.ToString());
                 //返回的数据体需要通过AES解密,得到业务响应的json数据

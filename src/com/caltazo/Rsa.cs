@@ -1,4 +1,4 @@
- using System;
+using System;
 using System.Text;
 using System.Security.Cryptography;
 using Org.BouncyCastle.Crypto.Engines;
@@ -53,8 +53,7 @@ namespace com.caltazo
         public static string DecryptString(string encryptString, string key)
         {
             string decryptString = RSAHelper.DecryptPublicKeyJava(key, encryptString, "UTF-8");
-            decryptString = decryptString.Substring(decryptString.Length - 16, 16);
-            return decryptString;
+            return decryptString.Substring(decryptString.Length - 16, 16);
         }
 
         public static string SignatureFormatter(string strPrivateKey, string strContent)
@@ -83,24 +82,21 @@ namespace com.caltazo
             provider.FromXmlString(x509.PublicKey.Key.ToXmlString(false));
 
             // 验证签名   
-            bool ok = provider.VerifyData(byteData, "MD5", byteSign);
-            return ok;
+            return provider.VerifyData(byteData, "MD5", byteSign);
         }
 
         public static string CFCAencryption(string publicKeyPath, string data)
         {
             X509Certificate2 x509 = new X509Certificate2(publicKeyPath);
             string publicKey = x509.PublicKey.Key.ToXmlString(false);
-            string encryptKey = RSAEncrypt(publicKey, data);
-            return encryptKey;
+            return RSAEncrypt(publicKey, data);
         }
 
         public static string CFCADecryption(string privateKeyPath, string data, string pfxPassword)
         {
             X509Certificate2 x509 = new X509Certificate2(privateKeyPath, pfxPassword, X509KeyStorageFlags.Exportable);
             string privateKey = x509.PrivateKey.ToXmlString(true);
-            string aesKey =RSADecrypt(privateKey, data);
-            return aesKey;
+            return RSADecrypt(privateKey, data);
         }
 
         public static string privateSign(string privateKeyPath,string data,string pfxPassword)
